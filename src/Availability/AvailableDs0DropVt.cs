@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
@@ -85,7 +86,7 @@ namespace TrafficAnalyser.Availability
             List<Column> columns = new List<Column>();
 
             // Need to show STS-3 colum for STS-3 rings
-            if (SelectedRing.OpticRate == OpticUnit.OpticRates.STS3)
+            if (SelectedRing.OpticRate == OpticUnit.OpticRates.Rate_STS3)
             {
                 columns.Add(new Column("STS-3", true, Column.ColumnTypes.Info));
             }
@@ -127,7 +128,7 @@ namespace TrafficAnalyser.Availability
             {
                 row = new List<object>();
 
-                if (SelectedRing.OpticRate == OpticUnit.OpticRates.STS3)
+                if (SelectedRing.OpticRate == OpticUnit.OpticRates.Rate_STS3)
                 {
                     // Show STS-3 and STS-1 colums for STS-3 rings
                     row.Add((entry.Sts1ID / 3 + 1).ToString());
@@ -290,8 +291,7 @@ namespace TrafficAnalyser.Availability
                                                                 // indexes of the JvtPorts array used below.
                                                                 if (slotID >= 0 && slotID <= 3)
                                                                 {
-                                                                    // One flag for each of the 24 DS0 channels in a DS1,
-                                                                    // indexed by JVT channel number.
+                                                                    // One flag for each of the 24 DS0 line channels in a DS1.
                                                                     bool[] usedChannels = new bool[24];
 
                                                                     switch (unitType)
@@ -364,10 +364,8 @@ namespace TrafficAnalyser.Availability
                                                                                                 int chLineCh = ch.LineChannel;
                                                                                                 if (chLineCh > -1 && chLineCh < 24)
                                                                                                 {
-                                                                                                    // The flag is indexed by the JVT channel number, not
-                                                                                                    // by chLineCh, and the loop below reads it as the
-                                                                                                    // line channel.
-                                                                                                    usedChannels[jdsCh] = true;
+                                                                                                    // Marked by line channel, as the loop below reads it.
+                                                                                                    usedChannels[chLineCh] = true;
                                                                                                 }
                                                                                             }
                                                                                         }

@@ -1,3 +1,4 @@
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
 
 namespace TrafficAnalyser.Availability

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.EntriesBase;
-using Lormevan.MANE.NetworkModel;
-using Lormevan.MANE.NetworkModel.Port;
-using Lormevan.MANE.NetworkModel.Unit;
+using NetworkModel;
 
 namespace TrafficAnalyser.Availability
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TrafficAnalyser.ReportBase;
 using TrafficAnalyser.Helpers;
-using Lormevan.MANE.NetworkModel;
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
-using Lormevan.MANE.NetworkModel.Unit;
-using Lormevan.MANE.NetworkModel.Port;
 
 namespace TrafficAnalyser.Availability
 {

@@ -5,6 +5,8 @@ namespace TrafficAnalyser.Availability
 {
     using EntriesBase;
 
+    using NetworkModel;
+
     using Helpers;
 
     using ReportBase;
@@ -344,7 +346,7 @@ namespace TrafficAnalyser.Availability
                         // If it's a unit that holds CBW ports we can check its paths for free ports...
                         this.CheckOpticPorts(selectedUnits, node);
                         break;
-                    case Unit.UnitLevels.SpeJif:
+                    case Unit.UnitLevels.SpecialtyJif:
                         this.CheckSpeJifPorts(selectedUnits, node);
                         break;
                     case Unit.UnitLevels.Jif:

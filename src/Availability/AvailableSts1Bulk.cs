@@ -6,6 +6,8 @@ namespace TrafficAnalyser.Availability
 
     using EntriesBase;
 
+    using NetworkModel;
+
     using Helpers;
 
     using ReportBase;
@@ -281,7 +283,7 @@ namespace TrafficAnalyser.Availability
                             case CbwPort.CbwModes.BulkLinear:
                                 // A bulk port with ID 0 or less, or one that does not feed an
                                 // SpeJif unit, has its own VTs checked directly.
-                                if (cbwPort.ID <= 0 || Unit.UnitLevelByUnitTypeID(cbwPort.UnitTypeID) != Unit.UnitLevels.SpeJif)
+                                if (cbwPort.ID <= 0 || Unit.UnitLevelByUnitTypeID(cbwPort.UnitTypeID) != Unit.UnitLevels.SpecialtyJif)
                                 {
                                     this.CheckVts(ref sts3Array, cbwPort.VTs);
                                     break;

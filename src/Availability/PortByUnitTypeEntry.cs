@@ -1,5 +1,6 @@
 namespace TrafficAnalyser.Availability
 {
+    using NetworkModel;
     using TrafficAnalyser.EntriesBase;
 
     /// <summary>

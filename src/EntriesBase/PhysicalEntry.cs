@@ -5,6 +5,8 @@ namespace TrafficAnalyser.EntriesBase
 
     using Helpers;
 
+    using NetworkModel;
+
     /// <summary>
     ///   Aggregated physical inventory found...
     /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NetworkModel;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NetworkModel;
 using TrafficAnalyser.Helpers;
 using Column = TrafficAnalyser.Helpers.Column;
 
@@ -175,7 +176,7 @@ namespace TrafficAnalyser.Usage
                         {
                             // A site whose unit type is unknown still shows that the circuit
                             // reaches the node, marked with "*".
-                            row.Add(site.UnitType != Unit.UnitTypes.UNKNOWN
+                            row.Add(site.UnitType != Unit.UnitTypes.Unknown
                                 ? Unit.UnitTypeNameByUnitType(site.UnitType)
                                 : "*");
 
@@ -284,11 +285,11 @@ namespace TrafficAnalyser.Usage
         {
             // return a VT index
             List<Unit> parents = node.GetParents(selectedUnit);
-            // Only the first parent's type decides the path; with no parents the result is UNKNOWN
+            // Only the first parent's type decides the path; with no parents the result is Unknown
             // and the method returns -1.
             Unit.UnitTypes parentTypeId = parents != null && parents.Count > 0
                 ? Unit.UnitTypeByUnitTypeID(parents[0].TypeID)
-                : Unit.UnitTypes.UNKNOWN;
+                : Unit.UnitTypes.Unknown;
 
             if (parentTypeId == Unit.UnitTypes.SpeUnit)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
@@ -455,7 +456,7 @@ namespace TrafficAnalyser.Usage
                                     {
                                         // A second optic unit on the same node only widens the
                                         // side flags and never adds a duplicate site.
-                                        siteInfo.SideInfo.Side |= opticUnit.Side;
+                                        siteInfo.SideInfo.Side |= (Sides)opticUnit.Side;
 
                                         nodeFound = true;
 

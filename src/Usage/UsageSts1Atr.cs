@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
@@ -307,7 +308,7 @@ namespace TrafficAnalyser.Usage
                                     {
                                         // Side flags from each optic unit on the same node are
                                         // combined with OR instead of adding a second site.
-                                        siteInfo.SideInfo.Side |= opticUnit.Side;
+                                        siteInfo.SideInfo.Side |= (Sides)opticUnit.Side;
 
                                         nodeFound = true;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
@@ -404,7 +405,7 @@ namespace TrafficAnalyser.Usage
 
                             // An SDH VC4 port at S level takes its VT unit types from the SPE-JIF
                             // unit on the matching subpath; the first port of that unit is used.
-                            if (cbwMode == CbwPort.CbwModes.LINE_SPE_VC4 && Unit.UnitLevelByUnitTypeID(cbwPort.UnitTypeID) == Unit.UnitLevels.SLevel)
+                            if (cbwMode == CbwPort.CbwModes.LINE_SPE_VC4 && Unit.UnitLevelByUnitTypeID(cbwPort.UnitTypeID) == Unit.UnitLevels.SpecialtyJif)
                             {
                                 byte speCbw = CbwPort.SubpathCbwFromCbwPortIndex(cbwPort.ID, Unit.UnitTypeByUnitTypeID(optic.TypeID), (int)optic.Option);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using NetworkModel;
 using TrafficAnalyser.EntriesBase;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
