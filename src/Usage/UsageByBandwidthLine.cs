@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TrafficAnalyser.Helpers;
 using NetworkModel;
 using TrafficAnalyser.Availability;
@@ -7,8 +8,8 @@ using TrafficAnalyser.ReportBase;
 namespace TrafficAnalyser.Usage
 {
     /// <summary>
-    /// Declares a circuit-trace report and the wizard lists it needs, but it has no
-    /// ExtractParameters or CalculateResults here, so its selections and results stay unset.
+    /// Circuit-trace report of the circuits in the active images of one ring, kept by the nodes,
+    /// sides, line positions and traffic types selected in the wizard lists.
     /// </summary>
     public class UsageByBandwidthLine : ReportAnalyserBase
     {
@@ -97,9 +98,19 @@ namespace TrafficAnalyser.Usage
             get { return true; }
         }
 
+        protected List<ulong> SelectedLineDs0IDs { get; set; }
+
+        protected List<ulong> SelectedLineVtIDs { get; set; }
+
         protected List<ulong> SelectedNodeIDs { get; set; }
 
         protected List<ulong> SelectedRingIDs { get; set; }
+
+        protected List<ulong> SelectedSideIDs { get; set; }
+
+        protected List<ulong> SelectedStsIDs { get; set; }
+
+        protected List<ulong> SelectedTrafficTypeIDs { get; set; }
         
         /// <summary>
         /// Typed as AvailableDs0Entry, an entry type from the Availability namespace.
@@ -107,5 +118,86 @@ namespace TrafficAnalyser.Usage
         private List<AvailableDs0Entry> ReportResults { get; set; }        
         
         private Ring SelectedRing { get; set; }        
+
+        public override List<Column> GetColumns()
+        {
+            return CircuitTraceHelper.GetColumns(SelectedRing, ReportResults);
+        }
+
+        public override List<List<object>> GetDataItems()
+        {
+            return CircuitTraceHelper.GetDataItems(SelectedRing, ReportResults);
+        }
+
+        public override string GetReportTitle()
+        {
+            if (ShowNodesList && SelectedNodeIDs.Count < SelectedRing.NodesPerRing)
+            {
+                string nodes = GetSelectedNodesNumsForTitle(SelectedRing, SelectedNodeIDs);
+
+                if (nodes.Length > 0)
+                {
+                    return string.Format("{0} for {1} in Ring {2}", GenericTitle, nodes, SelectedRing.RingNumber);
+                }
+            }
+
+            return string.Format("{0} in Ring {1}", GenericTitle, SelectedRing.RingNumber);
+        }
+
+        protected override void CalculateResults(Dictionary<ulong, Ring> rings)
+        {
+            Ring ring;
+            rings.TryGetValue(SelectedRingIDs[0], out ring);
+            SelectedRing = ring;
+
+            // Nodes, sides and traffic types select the drops; an entry left with no drop goes.
+            ReportResults = CircuitTraceHelper.CalculateResults(ring, true,
+                    (node, side, unitType) => CircuitTraceHelper.Selects(SelectedNodeIDs, (long)node.ID) &&
+                        CircuitTraceHelper.Selects(SelectedSideIDs, (long)side) &&
+                        CircuitTraceHelper.Selects(SelectedTrafficTypeIDs, (long)unitType))
+                .Where(entry => CircuitTraceHelper.Selects(SelectedStsIDs, entry.Sts1ID) &&
+                    CircuitTraceHelper.Selects(SelectedLineVtIDs, entry.LineVtID) &&
+                    CircuitTraceHelper.Selects(SelectedLineDs0IDs, entry.LineChID))
+                .ToList();
+        }
+
+        protected override void ExtractParameters(List<Parameter> parameters)
+        {
+            SelectedRingIDs = new List<ulong>();
+            SelectedNodeIDs = new List<ulong>();
+            SelectedSideIDs = new List<ulong>();
+            SelectedStsIDs = new List<ulong>();
+            SelectedLineVtIDs = new List<ulong>();
+            SelectedLineDs0IDs = new List<ulong>();
+            SelectedTrafficTypeIDs = new List<ulong>();
+
+            foreach (Parameter parameter in parameters)
+            {
+                switch (parameter.Type)
+                {
+                    case Parameter.ParamType.RingId:
+                        SelectedRingIDs.Add(parameter.Value);
+                        break;
+                    case Parameter.ParamType.NodeId:
+                        SelectedNodeIDs.Add(parameter.Value);
+                        break;
+                    case Parameter.ParamType.SideId:
+                        SelectedSideIDs.Add(parameter.Value);
+                        break;
+                    case Parameter.ParamType.StsId:
+                        SelectedStsIDs.Add(parameter.Value);
+                        break;
+                    case Parameter.ParamType.LineVtId:
+                        SelectedLineVtIDs.Add(parameter.Value);
+                        break;
+                    case Parameter.ParamType.LineDs0Id:
+                        SelectedLineDs0IDs.Add(parameter.Value);
+                        break;
+                    case Parameter.ParamType.TrafficTypeId:
+                        SelectedTrafficTypeIDs.Add(parameter.Value);
+                        break;
+                }
+            }
+        }
     }
 }

@@ -1,17 +1,30 @@
 using System.Collections.Generic;
+using NetworkModel;
+using TrafficAnalyser.Availability;
 using TrafficAnalyser.Helpers;
 using TrafficAnalyser.ReportBase;
 
 namespace TrafficAnalyser.Usage
 {
     /// <summary>
-    /// Circuit-trace report declared for ATR routing. It ignores every parameter and defines no
-    /// calculation here.
+    /// Circuit-trace report of every circuit in the backup images of one ring's optics with ATR
+    /// supported and enabled.
     /// </summary>
     public class UsageByBandwidthLineAtr : ReportAnalyserBase
     {
         protected override void ExtractParameters(List<Parameter> parameters)
         {
+            SelectedRingIDs = new List<ulong>();
+
+            foreach (Parameter parameter in parameters)
+            {
+                switch (parameter.Type)
+                {
+                    case Parameter.ParamType.RingId:
+                        SelectedRingIDs.Add(parameter.Value);
+                        break;
+                }
+            }
         }
 
         public override ReportCategories Category
@@ -44,6 +57,36 @@ namespace TrafficAnalyser.Usage
             {
                 return true;
             }
+        }
+
+        protected List<ulong> SelectedRingIDs { get; set; }
+
+        private List<AvailableDs0Entry> ReportResults { get; set; }
+
+        private Ring SelectedRing { get; set; }
+
+        public override List<Column> GetColumns()
+        {
+            return CircuitTraceHelper.GetColumns(SelectedRing, ReportResults);
+        }
+
+        public override List<List<object>> GetDataItems()
+        {
+            return CircuitTraceHelper.GetDataItems(SelectedRing, ReportResults);
+        }
+
+        public override string GetReportTitle()
+        {
+            return string.Format("{0} in Ring {1}", GenericTitle, SelectedRing.RingNumber);
+        }
+
+        protected override void CalculateResults(Dictionary<ulong, Ring> rings)
+        {
+            Ring ring;
+            rings.TryGetValue(SelectedRingIDs[0], out ring);
+            SelectedRing = ring;
+
+            ReportResults = CircuitTraceHelper.CalculateResults(ring, false);
         }
     }
 }
