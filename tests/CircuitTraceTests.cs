@@ -84,6 +84,27 @@ namespace TrafficAnalyser.Tests
         }
 
         [Fact]
+        public void UsageByBandwidthLine_gives_a_ds1_that_reaches_no_jvt_channel_one_circuit_with_no_line_channel()
+        {
+            var ring = TraceRing();
+            // Node 3's DS1 does not point to a JIF port, though its JIF slot 0 would carry it; node 2's
+            // DS1 lies in JIF slot 0, which no JVT channel uses.
+            var notOnJifPort = Vt(1, 1, 5, Types.ClearChannelDS1);
+            notOnJifPort.JifPortVtAssigned = false;
+            ring.Nodes[103].Units.Add(Optic(Sides.Right, "BVV", Port(0, Modes.PortLinear, Types.Unknown, notOnJifPort)));
+            ring.Nodes[103].Units.Add(Jif(Sides.Right, new[] { 1 }, Ds0(0, 0, 3, Channel.PortChannelMode.Jif)));
+            ring.Nodes[102].RightOptic.ActiveConfigImage.CbwPorts[0].VTs.Add(Vt(1, 1, 6, Types.FramedDS1));
+
+            var grid = Run(new UsageByBandwidthLine(), ring, RingId, RingSeven, StsId, 1, LineVtId, 5, LineVtId, 6);
+
+            Assert.Equal(new[]
+            {
+                new[] { "1", "2", "6", "2", "Clear Channel DS1", "Undefined", "-", "", "R" },
+                new[] { "1", "2", "7", "2", "Framed DS1", "Undefined", "-", "R", "" }
+            }, grid.Rows);
+        }
+
+        [Fact]
         public void UsageByBandwidthDrop_keeps_the_circuits_dropped_at_the_selected_drop_with_all_their_sites()
         {
             var grid = Run(new UsageByBandwidthDrop(), TraceRing(), RingId, RingSeven, NodeId, 102, CbusPortId, 0, DropVtId, 3, DropDs0Id, 5);

@@ -17,9 +17,10 @@ namespace TrafficAnalyser.Usage
         /// <summary>
         /// Traces the circuits dropped by the optics of a ring: an assigned, not hairpinned VT on a
         /// CBW port of the active config image, or of the backup image of optics with ATR
-        /// supported and enabled. A framed or clear-channel DS1 that reaches a JIF unit gives one
-        /// circuit per line DS0 channel its JVT channels carry; any other dropped VT is one
-        /// circuit with no line channel. Only the drops that keepDrop accepts add sites.
+        /// supported and enabled. A framed or clear-channel DS1 on a JIF port gives one circuit per
+        /// line DS0 channel that the JVT channels of its JIF slot carry; any other dropped VT, or a
+        /// DS1 that gives no such channel, is one circuit with no line channel. Only the drops that
+        /// keepDrop accepts add sites.
         /// </summary>
         public static List<AvailableDs0Entry> CalculateResults(Ring ring, bool isActiveImage, Func<Node, Sides, Unit.UnitTypes, bool> keepDrop = null)
         {
@@ -67,19 +68,15 @@ namespace TrafficAnalyser.Usage
                                 continue;
                             }
 
-                            var jif = unitType == Unit.UnitTypes.FramedDS1 || unitType == Unit.UnitTypes.ClearChannelDS1
+                            // A drop that does not point to a JIF port has no JIF.
+                            var jif = (unitType == Unit.UnitTypes.FramedDS1 || unitType == Unit.UnitTypes.ClearChannelDS1) &&
+                                !(vtDrop.IsDrop && !vtDrop.JifPortVtAssigned)
                                 ? node.FindJifUnit(opticUnit, cbwPort.ID, vtDrop, vtSpeJifDrop)
                                 : null;
+                            int jifSlotId = jif != null ? jif.GetJifSlotIdForDropVt(vtDrop.ID) : -1;
+                            bool carried = false;
 
-                            if (jif == null)
-                            {
-                                AddSite(results, node, opticUnit, cbwPort, vtDrop, vtSpeJifDrop, lineSts1Id, -1, -1, JvtPort.JvtModes.Undefined, unitType);
-                                continue;
-                            }
-
-                            int jifSlotId = jif.GetJifSlotIdForDropVt(vtDrop.ID);
-
-                            foreach (var jvtPort in jif.JvtPorts.Where(port => port != null && port.Channels != null))
+                            foreach (var jvtPort in jifSlotId < 0 ? Enumerable.Empty<JvtPort>() : jif.JvtPorts.Where(port => port != null && port.Channels != null))
                             {
                                 foreach (var jvtChannel in jvtPort.Channels)
                                 {
@@ -88,8 +85,14 @@ namespace TrafficAnalyser.Usage
                                     {
                                         AddSite(results, node, opticUnit, cbwPort, vtDrop, vtSpeJifDrop, lineSts1Id, jvtChannel.LineChannel,
                                             jvtChannel.ID, jvtPort.Mode, unitType);
+                                        carried = true;
                                     }
                                 }
+                            }
+
+                            if (!carried)
+                            {
+                                AddSite(results, node, opticUnit, cbwPort, vtDrop, vtSpeJifDrop, lineSts1Id, -1, -1, JvtPort.JvtModes.Undefined, unitType);
                             }
                         }
                     }
