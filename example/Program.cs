@@ -114,7 +114,7 @@ namespace TrafficAnalyser.Example
             dsc.Channels.Add(new Channel { ID = 0, Assigned = true });
 
             var ether = new EtherUnit { TypeID = (int)Unit.UnitTypes.A6000FourEth, SerialNumber = 15001, Side = (byte)Sides.Left };
-            ether.EtherPorts.AddRange(Enumerable.Range(1, 4).Select(id => new EtherPort { ID = id, Assigned = id == 1 }));
+            ether.EtherPorts.AddRange(Enumerable.Range(0, 4).Select(id => new EtherPort { ID = id, Assigned = id == 0 }));
 
             var video = new VMapperUnit { TypeID = (int)Unit.UnitTypes.A6000TwoDsVms, SerialNumber = 16001, Side = (byte)Sides.Right };
             video.VideoPorts.AddRange(new[] { new VideoPort { ID = 0, Assigned = true }, new VideoPort { ID = 1 } });

@@ -79,7 +79,7 @@ namespace TrafficAnalyser.Tests
         {
             var node = Node(1,
                 Optic(Sides.Left, "BVV", Port(0, Modes.PortLinear, Types.Unknown, Vt(0, 1, 4, Types.ClearChannelDS1))),
-                Jif(Sides.Left, new[] { 0 }, Ds0(2, 0, 2, Channel.PortChannelMode.NX64Data)));
+                Jif(Sides.Left, new[] { 0 }, Ds0(2, 0, 7, Channel.PortChannelMode.NX64Data)));
             var ring = Ring(Sts3, node);
 
             var grid = Run(new AvailableDs0DropVt(), ring, RingId, RingSeven, NodeId, 101);
@@ -87,7 +87,9 @@ namespace TrafficAnalyser.Tests
             Assert.Equal("DS0 Circuits in Ring 7", grid.Title);
             Assert.Equal(23, grid.Rows.Count);
             Assert.Equal("Clear Channel DS1", grid.Rows[0][4]);
-            Assert.DoesNotContain(grid.Rows, row => row[6] == "3");
+            // JVT channel 2 carries line channel 7 (shown 8); line channel 2 (shown 3) stays free.
+            Assert.DoesNotContain(grid.Rows, row => row[6] == "8");
+            Assert.Contains(grid.Rows, row => row[6] == "3");
 
             ((JifUnit)node.Units[1]).JvtPorts[0].Online = false;
             Assert.Empty(Run(new AvailableDs0DropVt(), ring, RingId, RingSeven, NodeId, 101).Rows);
@@ -129,7 +131,7 @@ namespace TrafficAnalyser.Tests
         public void AvailablePortByPortType_lists_free_ethernet_ports_per_unit()
         {
             var ether = new EtherUnit { TypeID = (int)Types.A6000FourEth, Side = (byte)Sides.Left, SerialNumber = 1234 };
-            ether.EtherPorts.AddRange(Enumerable.Range(1, 4).Select(id => new EtherPort { ID = id, Assigned = id == 2 }));
+            ether.EtherPorts.AddRange(Enumerable.Range(0, 4).Select(id => new EtherPort { ID = id, Assigned = id == 1 }));
             var ring = Ring(Sts3, Node(1, ether), Node(2));
 
             var grid = Run(new AvailablePortByPortType(), ring, RingId, RingSeven, NodeId, 101, PortTypeId, (int)PathElement.PortTypes.Ether);
@@ -155,6 +157,17 @@ namespace TrafficAnalyser.Tests
         }
 
         [Fact]
+        public void AvailablePort_reports_skip_an_optic_whose_image_has_no_cbw_port_list()
+        {
+            var optic = Optic(Sides.Left, "BVV");
+            optic.ActiveConfigImage.CbwPorts = null;
+            var ring = Ring(Sts3, Node(1, optic));
+
+            Assert.Empty(Run(new AvailablePortByPortType(), ring, RingId, RingSeven, NodeId, 101, PortTypeId, (int)PathElement.PortTypes.Cbw).Rows);
+            Assert.Empty(Run(new AvailablePortByUnitType(), ring, RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.SDH_Logical_Unit).Rows);
+        }
+
+        [Fact]
         public void AvailablePortByUnitType_lists_free_jvt_ports_of_jif_units()
         {
             var ring = Ring(Sts3, Node(1, Jif(Sides.Left, new[] { 0 })), Node(2, Jif(Sides.Right, new[] { 0 })));
@@ -167,13 +180,15 @@ namespace TrafficAnalyser.Tests
         }
 
         [Fact]
-        public void AvailablePortByUnitType_free_ds0_and_video_ports()
+        public void AvailablePortByUnitType_free_ds0_ethernet_and_video_ports()
         {
             var dsc = new ChannelUnit { TypeID = (int)Types.A6000FourDsc, Side = (byte)Sides.Right, SerialNumber = 5 };
             dsc.Channels.Add(new Channel { ID = 0, Assigned = true });
             var video = new VMapperUnit { TypeID = (int)Types.A6000TwoDsVms, SerialNumber = 6 };
             video.VideoPorts.AddRange(new[] { new VideoPort { ID = 0 }, new VideoPort { ID = 1, Assigned = true } });
-            var ring = Ring(Sts3, Node(1, dsc, video));
+            var ether = new EtherUnit { TypeID = (int)Types.A6000FourEth, SerialNumber = 7 };
+            ether.EtherPorts.AddRange(new[] { new EtherPort { ID = 0 }, new EtherPort { ID = 1 } });
+            var ring = Ring(Sts3, Node(1, dsc, video, ether));
 
             var ds0 = Run(new AvailablePortByUnitType(), ring, RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.A6000FourDsc);
             var dsv = Run(new AvailablePortByUnitType(), ring, RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.A6000TwoDsVms);
@@ -181,6 +196,7 @@ namespace TrafficAnalyser.Tests
             Assert.Equal("Ports for DS0 Channel 4-Port in Ring 7", ds0.Title);
             Assert.Equal(new[] { "00000005", "Right", "DS0", "3", "D2, D3, D4", "*" }, ds0.Rows.Single());
             Assert.Equal(new[] { "00000006", "-", "Video", "1", "V1", "*" }, dsv.Rows.Single());
+            Assert.Equal("E1, E2", Run(new AvailablePortByUnitType(), ring, RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.A6000FourEth).Rows.Single()[4]);
         }
 
         [Fact]

@@ -327,7 +327,7 @@ namespace TrafficAnalyser.Availability
                                                                                         // are treated as unmapped and left free.
                                                                                         if (lineCh > -1 && lineCh < 24)
                                                                                         {
-                                                                                            usedChannels[jdsCh] = true;
+                                                                                            usedChannels[lineCh] = true;
                                                                                         }
                                                                                     }
                                                                                 }

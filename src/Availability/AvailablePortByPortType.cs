@@ -302,7 +302,8 @@ namespace TrafficAnalyser.Availability
                 // The "as" cast is not null-checked, so a unit returned for this port type that is
                 // not an OpticUnit throws here.
                 OpticUnit _cbwUnit = _unit as OpticUnit;
-                AddUsageEntry(GetCbwPorts(_cbwUnit.ActiveConfigImage.CbwPorts), node, _cbwUnit);
+                if (_cbwUnit.ActiveConfigImage.CbwPorts != null)
+                    AddUsageEntry(GetCbwPorts(_cbwUnit.ActiveConfigImage.CbwPorts), node, _cbwUnit);
             }
         }
 
@@ -329,9 +330,8 @@ namespace TrafficAnalyser.Availability
             {
                 EtherUnit _etherUnit = _unit as EtherUnit;
                 List<EtherPort> _freeEthers = _etherUnit.GetAvailableEtherPorts();
-                // An ID of 0 is shown as 1, while other IDs are shown unchanged, so IDs 0 and 1
-                // both appear as 1.
-                List<string> _usableNames = (from etherPort in _freeEthers select string.Format("{0}{1}", PathElement.PortTypeAsString(PathElement.PortTypes.Ether, false), etherPort.ID == 0 ? etherPort.ID + 1 : etherPort.ID)).ToList();
+                // Port IDs are 0-based and shown 1-based, as other port types are.
+                List<string> _usableNames = (from etherPort in _freeEthers select string.Format("{0}{1}", PathElement.PortTypeAsString(PathElement.PortTypes.Ether, false), etherPort.ID + 1)).ToList();
                 AddUsageEntry(_usableNames, node, _unit);
             }
         }

@@ -549,8 +549,8 @@ namespace TrafficAnalyser.Availability
             {
                 var etherCard = unit as EtherUnit;
                 var availablePorts = etherCard.GetAvailableEtherPorts();
-                // An ID of 0 is shown as 1, and every other ID is shown unchanged.
-                var portNames = availablePorts.Select(etherPort => string.Format("{0}{1}", PathElement.PortTypeAsString(PathElement.PortTypes.Ether, false), etherPort.ID == 0 ? etherPort.ID + 1 : etherPort.ID)).ToList();
+                // Port IDs are 0-based and shown 1-based, as other port types are.
+                var portNames = availablePorts.Select(etherPort => string.Format("{0}{1}", PathElement.PortTypeAsString(PathElement.PortTypes.Ether, false), etherPort.ID + 1)).ToList();
                 this.AddUsageEntry(portNames, node, unit, PathElement.PortTypes.Ether);
             }
         }
@@ -591,9 +591,9 @@ namespace TrafficAnalyser.Availability
             foreach (var unit in selectedUnits)
             {
                 var opticCard = unit as OpticUnit;
-                // Units that are not optic units, or that have no active configuration image, are
-                // skipped.
-                if (opticCard == null || opticCard.ActiveConfigImage == null)
+                // Units that are not optic units, or that have no active configuration image or no
+                // CBW port list in it, are skipped.
+                if (opticCard == null || opticCard.ActiveConfigImage == null || opticCard.ActiveConfigImage.CbwPorts == null)
                 {
                     continue;
                 }
