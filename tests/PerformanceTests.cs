@@ -47,7 +47,7 @@ namespace TrafficAnalyser.Tests
         }
 
         [Fact]
-        public void AsymmetricLoss_follows_right_node_links_and_falls_back_to_ring_order_when_one_is_missing()
+        public void AsymmetricLoss_follows_right_node_links_and_falls_back_to_ring_order_pairing_only_neighbours()
         {
             var nodes = ThreeNodes();
             var ring = Ring(OpticUnit.OpticRates.Rate_STS3, nodes);
@@ -61,7 +61,15 @@ namespace TrafficAnalyser.Tests
             nodes[1].RightNodeID = 0;
             var unlinked = Run(new AsymmetricLoss(), ring, RingId, RingSeven);
             Assert.Equal(new[] { "1", "1", "3", "3", "2", "2" }, unlinked.Rows.Select(row => row[1]));
-            Assert.Equal(new[] { "8.5", "8", "7" }, new[] { 1, 3, 5 }.Select(i => unlinked.Rows[i][7]));
+            // No node is followed by its right node, so no span is paired.
+            Assert.Equal(new[] { "0", "0", "0" }, new[] { 1, 3, 5 }.Select(i => unlinked.Rows[i][7]));
+
+            // Nodes 1 and 3 both have node 2 as right node: only node 3's right side faces the next node.
+            nodes[1].RightNodeID = nodes[2].ID;
+            nodes[2].RightNodeID = nodes[1].ID;
+            var shared = Run(new AsymmetricLoss(), ring, RingId, RingSeven);
+            Assert.Equal(new[] { "1", "1", "3", "3", "2", "2" }, shared.Rows.Select(row => row[1]));
+            Assert.Equal(new[] { "0", "8", "0" }, new[] { 1, 3, 5 }.Select(i => shared.Rows[i][7]));
         }
 
         [Fact]

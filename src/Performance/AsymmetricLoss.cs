@@ -193,10 +193,11 @@ namespace TrafficAnalyser.Performance
 				{
 					newLeftEntry = CreateNewEntry(ring, node, left);
 					// The first node has no previous node yet; its left side is paired with the
-					// last node's right side after the loop.
+					// last node's right side after the loop. Any other node's left side is paired
+					// only when the previous node's right node is this node.
 					if (x == 0)
 						firstLeftEntry = newLeftEntry; // keep first for last
-					else
+					else if (sortedNodes[x - 1].RightNodeID == node.ID)
 						CalculateAsymmetricLoss(previousRightEntry,
 							newLeftEntry);
 
@@ -208,9 +209,9 @@ namespace TrafficAnalyser.Performance
 				{
 					newRightEntry = CreateNewEntry(ring, node, right);
 					currentRightEntry = newRightEntry;
-					// Closes the loop. If the first node had no left optic, firstLeftEntry is null
-					// and nothing is calculated.
-					if (x == (nodesCount - 1))
+					// Closes the loop when the last node's right node is the first. If the first
+					// node had no left optic, firstLeftEntry is null and nothing is calculated.
+					if (x == (nodesCount - 1) && node.RightNodeID == sortedNodes[0].ID)
 						CalculateAsymmetricLoss(newRightEntry, firstLeftEntry);
 
 					tempResults.Add(newRightEntry);
@@ -280,7 +281,8 @@ namespace TrafficAnalyser.Performance
 		{
 			List<Node> sortedNodes = new List<Node>();
 
-			bool fallback = false;
+			// A ring with no nodes has no first node to walk from.
+			bool fallback = ring.Nodes.Count == 0;
 
 			// first check all nodes for proper rightNodID
 			foreach (KeyValuePair<UInt64, Node> keyValuePair in ring.Nodes)
@@ -299,6 +301,11 @@ namespace TrafficAnalyser.Performance
 					if (!ring.Nodes.ContainsKey(node.RightNodeID))
 					{
 						// or right node doesn't exist in ring
+						fallback = true;
+					}
+					else if (ring.Nodes.Values.Count(other => other.RightNodeID == node.RightNodeID) > 1)
+					{
+						// or another node has the same right node, so the links are no single loop
 						fallback = true;
 					}
 				}
@@ -324,8 +331,7 @@ namespace TrafficAnalyser.Performance
 				Node currentNode = firstNode;
 				Node nextNode = null;
 
-				// Assumes the right links return to the first node. A shorter inner loop would
-				// never reach it and the walk would not end.
+				// No two nodes share a right node, so the right links return to the first node.
 				while (nextNode != firstNode) // stop when we get back to where we started
 				{
 					ring.Nodes.TryGetValue(currentNode.RightNodeID, out nextNode);
