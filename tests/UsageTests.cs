@@ -107,6 +107,24 @@ namespace TrafficAnalyser.Tests
         }
 
         [Fact]
+        public void UsageDs0_a_unit_whose_own_subpath_has_no_channel_uses_its_alternative_channels()
+        {
+            var ring = Ds0Ring();
+            var node = ring.Nodes[101];
+            var unit = node.Units.OfType<ChannelUnit>().Single();
+            unit.Subpath = new Subpath(Subpath.PathLevel.Channel, (byte)Sides.Left, 1, 1, 1);
+            unit.AlternativeSubpaths.Add(new Subpath(Subpath.PathLevel.Channel, (byte)Sides.Left, 1, 1, 1, 3));
+
+            // Under its JIF unit, the unit's drop VT is found through its own channel: there is none.
+            Assert.Empty(Run(new UsageDs0(), ring, RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.A6000FourDsc).Rows);
+
+            // Under an SPE unit, the drop VT is the subpath's VT, and alternative channel 3 carries the circuit.
+            node.Units.Insert(0, new SpeJifUnit { TypeID = (int)Types.SpeUnit, Subpath = new Subpath(Subpath.PathLevel.SPE, (byte)Sides.Left, 1) });
+            var grid = Run(new UsageDs0(), ring, RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.A6000FourDsc);
+            Assert.Equal(new[] { new[] { "1", "2", "5", "8", "DS0 Channel 4-Port", "Framed DS1" } }, grid.Rows);
+        }
+
+        [Fact]
         public void UsageDs0_finds_no_circuit_where_the_jvt_channel_is_not_a_jif_channel()
         {
             Assert.Empty(Run(new UsageDs0(), Ds0Ring(Channel.PortChannelMode.NX64Data), RingId, RingSeven, NodeId, 101, UnitTypeId, (int)Types.A6000FourDsc).Rows);

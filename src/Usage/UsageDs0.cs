@@ -308,12 +308,12 @@ namespace TrafficAnalyser.Usage
                     // find the appropriate JVT port index
                     JifUnit jif = parent as JifUnit;
 
-                    // An out-of-range port or channel index gives null rather than an exception,
-                    // so that parent is skipped.
+                    // A port index past the end, or a channel index past the end or -1, gives null
+                    // rather than an exception, so that parent is skipped.
                     JvtPort jvtPort = jif.JvtPorts.Count > jvtPortIndex ? jif.JvtPorts[jvtPortIndex] : null;
                     int jvtChannelIndex = Channel.GetChannelFromSubpath(
                         Unit.UnitTypeByUnitTypeID(selectedUnit.TypeID), selectedUnit.Subpath);
-                    Channel jvtChannel = jvtPort?.Channels != null && jvtPort.Channels.Count > jvtChannelIndex
+                    Channel jvtChannel = jvtPort?.Channels != null && jvtChannelIndex > -1 && jvtPort.Channels.Count > jvtChannelIndex
                         ? jvtPort.Channels[jvtChannelIndex]
                         : null;
 
@@ -340,9 +340,9 @@ namespace TrafficAnalyser.Usage
             Unit.UnitTypes unitType = Unit.UnitTypeByUnitTypeID(unit.TypeID);
             int occupiedChannelIndex = Channel.GetChannelFromSubpath(unitType, unit.Subpath);
 
-            // The primary channel is added even if it is -1; only alternative channels are
-            // filtered for -1 and duplicates.
-            occupiedChannels.Add(occupiedChannelIndex);
+            // A primary subpath that maps to no channel (-1) adds none; alternative channels are
+            // also filtered for duplicates.
+            if (occupiedChannelIndex > -1) occupiedChannels.Add(occupiedChannelIndex);
 
             // see any alternative paths
             foreach (Subpath path in unit.AlternativeSubpaths)
