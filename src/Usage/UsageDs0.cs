@@ -360,13 +360,13 @@ namespace TrafficAnalyser.Usage
 
         private void GetFarEndResults(Ring ring, bool excludeSelectedNodes)
         {
-            foreach (KeyValuePair<ulong, Node> obj in ring.Nodes)
+            foreach (KeyValuePair<ulong, Node> nodeKvp in ring.Nodes)
             {
-                Node node = obj.Value;
+                Node node = nodeKvp.Value;
 
                 // Near-end nodes are skipped only in the partial selection case, so no site is
                 // added to the same node twice.
-                if (excludeSelectedNodes && SelectedNodeIDs.Contains(obj.Value.ID)) continue;
+                if (excludeSelectedNodes && SelectedNodeIDs.Contains(nodeKvp.Value.ID)) continue;
 
                 // cycle through OLRU/3 for STS-1 at VT level
                 List<OpticUnit> olrus = node.OpticUnits;
@@ -428,17 +428,17 @@ namespace TrafficAnalyser.Usage
                             if (!foundSts1VtEntry) continue;
 
                             // find the spe VT channel
-                            VT speChanId = SpeJifUnit.GetSpeJifDropVt(cbwMode, olru, node, cbwPort, vt.ID);
+                            VT vtSpeJifDrop = SpeJifUnit.GetSpeJifDropVt(cbwMode, olru, node, cbwPort, vt.ID);
 
                             // hey, we got the Spe channel now find the Spe
-                            JifUnit jif = node.FindJifUnit(olru, cbwPort.ID, vt, speChanId);
+                            JifUnit jif = node.FindJifUnit(olru, cbwPort.ID, vt, vtSpeJifDrop);
 
                             if (jif == null) continue;
 
                             // now match the Jif slot to the drop VT
-                            int JifSlotID = jif.GetJifSlotIdForDropVt(vt.ID);
+                            int jifSlotId = jif.GetJifSlotIdForDropVt(vt.ID);
 
-                            if (JifSlotID < 0) continue;
+                            if (jifSlotId < 0) continue;
 
                             foreach (JvtPort jvtPort in jif.JvtPorts)
                             {
@@ -453,7 +453,7 @@ namespace TrafficAnalyser.Usage
 
                                     // Only JVT channels wired to the Jif slot of this drop VT
                                     // belong to the circuit.
-                                    if (jvtSlotId != JifSlotID) continue;
+                                    if (jvtSlotId != jifSlotId) continue;
 
                                     int lineChanId = jvtChan.LineChannel;
                                     UsageDs0Entry usageEntry =
@@ -470,7 +470,7 @@ namespace TrafficAnalyser.Usage
                                     if (usageEntry.SiteInfoExists(node.ID, olru.Side)) continue;
 
                                     // add the site
-                                    usageEntry.AddNewSiteInfo(node, olru, cbwPort, vt, speChanId, jvtChan.ID,
+                                    usageEntry.AddNewSiteInfo(node, olru, cbwPort, vt, vtSpeJifDrop, jvtChan.ID,
                                         Unit.UnitTypeByUnitTypeID(jvtChan.UnitTypeIDs));
                                 }
                             }
@@ -482,17 +482,17 @@ namespace TrafficAnalyser.Usage
 
         private void GetNearEndResults(Ring ring)
         {
-            foreach (KeyValuePair<ulong, Node> obj in ring.Nodes)
+            foreach (KeyValuePair<ulong, Node> nodeKvp in ring.Nodes)
             {
-                Node node = obj.Value;
+                Node node = nodeKvp.Value;
 
                 // The near-end pass looks only at the selected nodes and starts every entry from
                 // units of the selected type.
-                if (!SelectedNodeIDs.Contains(obj.Value.ID)) continue;
+                if (!SelectedNodeIDs.Contains(nodeKvp.Value.ID)) continue;
 
-                List<Unit> csta2 = node.GetUnitsByUnitTypeID(UnitTypeID);
+                List<Unit> selectedUnits = node.GetUnitsByUnitTypeID(UnitTypeID);
 
-                foreach (Unit unit in csta2)
+                foreach (Unit unit in selectedUnits)
                 {
                     int subpathCbw = unit.Subpath.Cbw;
                     List<int> occupiedChannels = GetOccupiedChannels(unit);
@@ -523,21 +523,21 @@ namespace TrafficAnalyser.Usage
                         if (vt == null || !vt.Assigned || vt.Hairpinned) continue;
 
                         // get the Spe channel for the VT
-                        VT speChanId = SpeJifUnit.GetSpeJifDropVt(cbwMode, olru, node, cbwPort, dropVtIndex);
+                        VT vtSpeJifDrop = SpeJifUnit.GetSpeJifDropVt(cbwMode, olru, node, cbwPort, dropVtIndex);
 
                         // create a logical entry to represent the application of the circuit on common OLRU ports
                         int lineSts1Id = Sts1.Sts1FromCbwVt(vt, opticRates);
                         int lineVtId = vt.Vt;
 
                         // find the SPE and the Jif that this channel belongs to
-                        JifUnit jif = node.FindJifUnit(olru, cbwPort.ID, vt, speChanId);
+                        JifUnit jif = node.FindJifUnit(olru, cbwPort.ID, vt, vtSpeJifDrop);
 
                         if (jif == null) continue;
 
                         // now match the Jif slot to the drop VT
-                        int JifSlot = jif.GetJifSlotIdForDropVt(vt.ID);
+                        int jifSlotId = jif.GetJifSlotIdForDropVt(vt.ID);
 
-                        if (JifSlot < 0) continue;
+                        if (jifSlotId < 0) continue;
 
                         int jifPortIndex = JvtPort.JvtPortIndexFromUnitSubpath(Unit.UnitTypeByUnitTypeID(jif.TypeID),
                             unit.Subpath);
@@ -556,7 +556,7 @@ namespace TrafficAnalyser.Usage
 
                             int jvtSlotId = jvtChan.Slot;
 
-                            if (jvtSlotId == JifSlot)
+                            if (jvtSlotId == jifSlotId)
                             {
                                 int lineChanId = jvtChan.LineChannel;
                                 UsageDs0Entry usageEntry =
@@ -577,7 +577,7 @@ namespace TrafficAnalyser.Usage
                                         Sites = new List<SiteInfo>()
                                     };
 
-                                    usageEntry.AddNewSiteInfo(node, olru, cbwPort, vt, speChanId, lineChanId,
+                                    usageEntry.AddNewSiteInfo(node, olru, cbwPort, vt, vtSpeJifDrop, lineChanId,
                                         Unit.UnitTypeByUnitTypeID(unit.TypeID));
 
                                     ReportResults.Add(usageEntry);
@@ -588,7 +588,7 @@ namespace TrafficAnalyser.Usage
                                     if (usageEntry.SiteInfoExists(node.ID, olru.Side)) continue;
 
                                     // add the site
-                                    usageEntry.AddNewSiteInfo(node, olru, cbwPort, vt, speChanId, lineChanId,
+                                    usageEntry.AddNewSiteInfo(node, olru, cbwPort, vt, vtSpeJifDrop, lineChanId,
                                         Unit.UnitTypeByUnitTypeID(unit.TypeID));
                                 }
                             }
