@@ -231,11 +231,8 @@ namespace TrafficAnalyser.Availability
         private static List<string> GetCbwPorts(List<CbwPort> cbwPorts)
         {
             return (from cbwPort in cbwPorts
-                    where cbwPort != null && cbwPort.ID >= 0
-                    select new { cbwPort, portMode = cbwPort.CbwMode }
-                     into _res
-                     where _res.portMode == CbwPort.CbwModes.DataNotInUse
-                     select CbwPort.GetCbwLetter(_res.cbwPort.ID, false)).ToList();
+                    where cbwPort != null && cbwPort.ID >= 0 && cbwPort.CbwMode == CbwPort.CbwModes.DataNotInUse
+                    select CbwPort.GetCbwLetter(cbwPort.ID, false)).ToList();
         }
 
         private static List<string> GetJifPorts(List<VT> vts)
@@ -257,19 +254,19 @@ namespace TrafficAnalyser.Availability
                 }
             }
 
-            for (int _jifCount = 0; _jifCount <= _usedJifPorts.GetUpperBound(0); _jifCount++)
+            for (int _jifPortIndex = 0; _jifPortIndex <= _usedJifPorts.GetUpperBound(0); _jifPortIndex++)
             {
                 bool _hasUsedSlot = false;
                 for (int _jifSlot = 0; _jifSlot <= _usedJifPorts.GetUpperBound(1); _jifSlot++)
                 {
-                    if (_usedJifPorts[_jifCount, _jifSlot])
+                    if (_usedJifPorts[_jifPortIndex, _jifSlot])
                     {
                         _hasUsedSlot = true;
                         break;
                     }
                 }
                 if (!_hasUsedSlot)
-                    _JIFs.Add(string.Format("{0}{1}X", PathElement.PortTypeAsString(PathElement.PortTypes.Jif, false), _jifCount + 1));
+                    _JIFs.Add(string.Format("{0}{1}X", PathElement.PortTypeAsString(PathElement.PortTypes.Jif, false), _jifPortIndex + 1));
             }
             return _JIFs;
         }

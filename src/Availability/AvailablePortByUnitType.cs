@@ -430,8 +430,8 @@ namespace TrafficAnalyser.Availability
         {
             // A CBW port counts as free only when it is non-null, its ID is not negative and its
             // mode is Undefined. Its name comes from its ID.
-            return cbwPorts.Where(cbwPort => cbwPort != null && cbwPort.ID >= 0).Select(cbwPort => new { cbwPort, portMode = cbwPort.CbwMode })
-                .Where(@t => @t.portMode == CbwPort.CbwModes.Undefined).Select(@t => CbwPort.GetCbwLetter(@t.cbwPort.ID, false)).ToList();
+            return cbwPorts.Where(cbwPort => cbwPort != null && cbwPort.ID >= 0 && cbwPort.CbwMode == CbwPort.CbwModes.Undefined)
+                .Select(cbwPort => CbwPort.GetCbwLetter(cbwPort.ID, false)).ToList();
         }
 
         /// <summary>
@@ -465,7 +465,7 @@ namespace TrafficAnalyser.Availability
             // VT on port 1, slot 3, ports 2 to 4 are listed and port 1 is not.
             for (var i = 0; i <= jifPortsUsed.GetUpperBound(0); i++)
             {
-                var portIsFree = false;
+                var portIsUsed = false;
                 for (var j = 0; j <= jifPortsUsed.GetUpperBound(1); j++)
                 {
                     if (!jifPortsUsed[i, j])
@@ -473,11 +473,11 @@ namespace TrafficAnalyser.Availability
                         continue;
                     }
 
-                    portIsFree = true;
+                    portIsUsed = true;
                     break;
                 }
 
-                if (!portIsFree)
+                if (!portIsUsed)
                 {
                     // Names are 1-based: array index 0 is shown as port number 1, followed by "X".
                     portNames.Add(string.Format("{0}{1}X", PathElement.PortTypeAsString(PathElement.PortTypes.Jif, false), i + 1));
