@@ -150,7 +150,7 @@ namespace TrafficAnalyser.Availability
             // grid before any entry is built.
             int _maxSts1 = Sts1.Sts1CountByOpticRate(SelectedRing.OpticRate);
             bool[,] _usedVts = new bool[_maxSts1, 28];
-            bool[] _usedSts1s = new bool[_maxSts1];
+            bool[] _nonBulkSts1s = new bool[_maxSts1];
 
             Node _node;
             List<OpticUnit> _opticUnits;
@@ -162,12 +162,12 @@ namespace TrafficAnalyser.Availability
                     _opticUnits = _node.OpticUnits;
                     foreach (OpticUnit _oUnit in _opticUnits)
                     {
-                        foreach (Sts1 _ets in _oUnit.ActiveConfigImage.STS1s)
+                        foreach (Sts1 _sts1 in _oUnit.ActiveConfigImage.STS1s)
                         {
                             // Marks STS-1s that are not bulk on any unit; this decides whether
                             // free VTs are reported as VT or as Bulk.
-                            if (!_ets.IsBulk)
-                                _usedSts1s[_ets.ID] = true;
+                            if (!_sts1.IsBulk)
+                                _nonBulkSts1s[_sts1.ID] = true;
                         }
 
                         // TU-11 and TU-12 ports mark single VTs; the other listed modes mark VTs
@@ -201,12 +201,12 @@ namespace TrafficAnalyser.Availability
                                             // mapping and is skipped.
                                             if (_slot.Assigned && !_slot.Hairpinned)
                                             {
-                                                int _coveredSts1s = Sts1.Sts1FromCbwSlot(_slot, SelectedRing.OpticRate);
-                                                if (_coveredSts1s >= 0)
+                                                int _coveredSts1 = Sts1.Sts1FromCbwSlot(_slot, SelectedRing.OpticRate);
+                                                if (_coveredSts1 >= 0)
                                                 {
                                                     for (int _vtCounter = 0; _vtCounter < 28; _vtCounter++)
                                                     {
-                                                        _usedVts[_coveredSts1s, _vtCounter] = true;
+                                                        _usedVts[_coveredSts1, _vtCounter] = true;
 
                                                     }
                                                 }
@@ -225,16 +225,16 @@ namespace TrafficAnalyser.Availability
             {
                 // For a non-bulk STS-1, if all 28 VTs are free it is listed as one Bulk 1-28
                 // entry; otherwise each free VT is listed as a VT entry.
-                if (_usedSts1s[_sts1Counter])
+                if (_nonBulkSts1s[_sts1Counter])
                 {
-                    int _totalVtsInSts1 = 0;
+                    int _freeVtsInSts1 = 0;
                     for (int _compVt = 0; _compVt <= _usedVts.GetUpperBound(1); _compVt++)
                     {
                         if (!_usedVts[_sts1Counter, _compVt])
-                            _totalVtsInSts1++;
+                            _freeVtsInSts1++;
                     }
 
-                    if (_totalVtsInSts1 == _usedVts.GetUpperBound(1) + 1)
+                    if (_freeVtsInSts1 == _usedVts.GetUpperBound(1) + 1)
                     {
                         // we need to report the entire STS-1 as a Bulk
                         ReportResults.Add(new AvailableLineVtEntry() { Sts1ID = _sts1Counter, IsBulk = true, UseRange = true, VtRange = new Range() { Start = 1, End = 28 } });

@@ -243,10 +243,10 @@ namespace TrafficAnalyser.Availability
             var sts1Count = Sts1.Sts1CountByOpticRate(this.SelectedRing.OpticRate);
             // There is one row per STS-1 and 28 VT slots in each row. A cell is marked true when
             // that VT is in use by any optic unit on any node.
-            var sts3Array = new bool[sts1Count, 28];
+            var usedVts = new bool[sts1Count, 28];
             // This flag is set for any STS-1 that is not bulk on any optic unit. Such an STS-1 is
             // never reported.
-            var sts1Array = new bool[sts1Count];
+            var nonBulkSts1s = new bool[sts1Count];
             // Here's a function applied to each node...
             foreach (var nodeKvp in selectedRing.Nodes)
             {
@@ -270,7 +270,7 @@ namespace TrafficAnalyser.Availability
 
                         // sts1.ID is used directly as an index, so it must be below the STS-1
                         // count for the ring's optic rate.
-                        sts1Array[sts1.ID] = true;
+                        nonBulkSts1s[sts1.ID] = true;
                     }
 
                     // Check for all subpaths in the OPTIC unit configuration...
@@ -285,7 +285,7 @@ namespace TrafficAnalyser.Availability
                                 // SpeJif unit, has its own VTs checked directly.
                                 if (cbwPort.ID <= 0 || Unit.UnitLevelByUnitTypeID(cbwPort.UnitTypeID) != Unit.UnitLevels.SpecialtyJif)
                                 {
-                                    this.CheckVts(ref sts3Array, cbwPort.VTs);
+                                    this.CheckVts(ref usedVts, cbwPort.VTs);
                                     break;
                                 }
 
@@ -302,12 +302,12 @@ namespace TrafficAnalyser.Availability
                                     var speCbwPort = speUnit.CbwPorts[0];
                                     // VT usage is judged together with the SPE unit's VTs, which
                                     // are indexed by the optic VT's ID.
-                                    this.CheckVts(ref sts3Array, cbwPort.VTs, true, speCbwPort.VTs);
+                                    this.CheckVts(ref usedVts, cbwPort.VTs, true, speCbwPort.VTs);
                                 }
 
                                 break;
                             case CbwPort.CbwModes.PortLinear:
-                                this.CheckVts(ref sts3Array, cbwPort.VTs);
+                                this.CheckVts(ref usedVts, cbwPort.VTs);
                                 break;
                             case CbwPort.CbwModes.VcaLinear:
                             case CbwPort.CbwModes.VcgLinear:
@@ -321,7 +321,7 @@ namespace TrafficAnalyser.Availability
                                 if (cbwPort.VtDataOnPort)
                                 {
                                     // ... with VT data...
-                                    this.CheckVts(ref sts3Array, cbwPort.VTs);
+                                    this.CheckVts(ref usedVts, cbwPort.VTs);
                                 }
 
                                 // ... using CBW slots...
@@ -347,7 +347,7 @@ namespace TrafficAnalyser.Availability
                                         // VT cells are marked.
                                         for (var i = 0; i < 28; i++)
                                         {
-                                            sts3Array[index, i] = true;
+                                            usedVts[index, i] = true;
                                         }
                                     }
                                 }
@@ -363,24 +363,24 @@ namespace TrafficAnalyser.Availability
             {
                 // An STS-1 is reported only when it is not flagged as non-bulk and none of its 28
                 // VT cells is marked.
-                if (sts1Array[i])
+                if (nonBulkSts1s[i])
                 {
                     continue;
                 }
 
-                var sts3IsFree = false;
-                for (var j = 0; j <= sts3Array.GetUpperBound(1); j++)
+                var sts1HasUsedVt = false;
+                for (var j = 0; j <= usedVts.GetUpperBound(1); j++)
                 {
-                    if (!sts3Array[i, j])
+                    if (!usedVts[i, j])
                     {
                         continue;
                     }
 
-                    sts3IsFree = true;
+                    sts1HasUsedVt = true;
                     break;
                 }
 
-                if (sts3IsFree)
+                if (sts1HasUsedVt)
                 {
                     continue;
                 }
