@@ -210,13 +210,13 @@ namespace TrafficAnalyser.Availability
             List<AvailableDs0Entry> availableResults = new List<AvailableDs0Entry>();
 
             // go through the nodes that were selected
-            foreach (KeyValuePair<ulong, Node> rNodes in ring.Nodes)
+            foreach (KeyValuePair<ulong, Node> nodeKvp in ring.Nodes)
             {
                 // check the report's parameters for the selected node IDs to
                 // verify that this node has been selected
-                if (rNodes.Value != null && SelectedNodeIDs.Contains(rNodes.Value.ID))
+                if (nodeKvp.Value != null && SelectedNodeIDs.Contains(nodeKvp.Value.ID))
                 {
-                    Node node = rNodes.Value;
+                    Node node = nodeKvp.Value;
                     VT vtSpeJifDrop;
 
                     OpticUnit.OpticRates opticRate = node.OpticRate;

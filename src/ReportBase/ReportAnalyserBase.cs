@@ -181,28 +181,28 @@ namespace TrafficAnalyser.ReportBase
         protected static string GetSelectedNodesNumsForTitle(Ring selectedRing, List<ulong> selectedNodes)
         {
             string selectedNodesNumsForTitle = string.Empty;
-            var node_numbers = new List<UInt32>();
+            var nodeNumbers = new List<UInt32>();
 
             foreach (ulong selectedNode in selectedNodes)
             {
                 Node node;
                 if (selectedRing.Nodes.TryGetValue(selectedNode, out node))
                 {
-                    node_numbers.Add(node.NodeNumber);
+                    nodeNumbers.Add(node.NodeNumber);
                 }
             }
 
-            if (node_numbers.Count > 0)
+            if (nodeNumbers.Count > 0)
             {
                 // Singular or plural wording depends on how many nodes were actually found in the
                 // ring, not on how many were selected.
-                selectedNodesNumsForTitle = node_numbers.Count == 1 ? "Node " : "Nodes ";
+                selectedNodesNumsForTitle = nodeNumbers.Count == 1 ? "Node " : "Nodes ";
 
-                for (int i = 0; i < node_numbers.Count; i++)
+                for (int i = 0; i < nodeNumbers.Count; i++)
                 {
-                    selectedNodesNumsForTitle = string.Format("{0}{1}", selectedNodesNumsForTitle, node_numbers[i]);
+                    selectedNodesNumsForTitle = string.Format("{0}{1}", selectedNodesNumsForTitle, nodeNumbers[i]);
                     // The separator goes only between numbers, so no trailing comma is left.
-                    if (i + 1 < node_numbers.Count)
+                    if (i + 1 < nodeNumbers.Count)
                     {
                         selectedNodesNumsForTitle = string.Format("{0}, ", selectedNodesNumsForTitle);
                     }

@@ -95,23 +95,23 @@ namespace TrafficAnalyser.Usage
 
                     foreach (var sts1 in configImage.STS1s)
                     {
-                        foreach (var Port in cbwPorts)
+                        foreach (var cbwPort in cbwPorts)
                         {
                             if (sts1.IsBulk)
                             {
-                                if (Port.CbwSlots != null && Port.CbwSlots.Count > 0)
+                                if (cbwPort.CbwSlots != null && cbwPort.CbwSlots.Count > 0)
                                 {
-                                    foreach (var CbwSlot in Port.CbwSlots)
+                                    foreach (var cbwSlot in cbwPort.CbwSlots)
                                     {
                                         // Unassigned and hairpinned slots are excluded, so only
                                         // traffic leaving the ring marks an STS-1 as used.
-                                        if (!CbwSlot.Assigned ||
-                                            CbwSlot.Hairpinned)
+                                        if (!cbwSlot.Assigned ||
+                                            cbwSlot.Hairpinned)
                                         {
                                             continue;
                                         }
 
-                                        if (sts1.ID == Sts1.Sts1FromCbwSlot(CbwSlot, opticRate))
+                                        if (sts1.ID == Sts1.Sts1FromCbwSlot(cbwSlot, opticRate))
                                         {
                                             //found a bulk that is allocated to the sts-1 belonging to current image of current node on the passed optic rate ring
                                             sts1UtilizationData[(int)sts1.ID].Dropped = true;
@@ -122,12 +122,12 @@ namespace TrafficAnalyser.Usage
                             else
                             {
                                 //must be use VT
-                                if (Port.VTs != null && Port.VTs.Count > 0)
+                                if (cbwPort.VTs != null && cbwPort.VTs.Count > 0)
                                 {
-                                    foreach (var Vt in Port.VTs)
+                                    foreach (var vt in cbwPort.VTs)
                                     {
-                                        if (!Vt.Assigned ||
-                                            Vt.Hairpinned)
+                                        if (!vt.Assigned ||
+                                            vt.Hairpinned)
                                         {
                                             continue;
                                         }
@@ -135,9 +135,9 @@ namespace TrafficAnalyser.Usage
                                         // Duplicate drops of the same STS-1 or VT from several
                                         // nodes only set the same flag again, so each STS-1 is
                                         // counted once.
-                                        if (sts1.ID == Sts1.Sts1FromCbwVt(Vt, opticRate))
+                                        if (sts1.ID == Sts1.Sts1FromCbwVt(vt, opticRate))
                                         {
-                                            sts1UtilizationData[(int)sts1.ID].VTDropped[(int)Vt.ID] = true;
+                                            sts1UtilizationData[(int)sts1.ID].VTDropped[(int)vt.ID] = true;
                                         }
                                     }
                                 }

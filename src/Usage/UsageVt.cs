@@ -264,19 +264,19 @@ namespace TrafficAnalyser.Usage
                 //one last check... only continue if VT is assigned and is not hairpinned
                 if (line != null && line.Assigned && !line.Hairpinned)
                 {
-                    VT specific = null;
+                    VT speJifVt = null;
 
                     if (hasSpeJif && cbwSpeJifPort != null)
                     {
                         // Assumes the SPE-JIF port's VT list is at least as long as this port's; a
                         // shorter one throws.
-                        specific = cbwSpeJifPort.VTs[vt];
+                        speJifVt = cbwSpeJifPort.VTs[vt];
 
-                        if (specific == null) continue;
+                        if (speJifVt == null) continue;
 
                         // When an SPE-JIF port exists, its VT's unit type decides the match in
                         // both passes, not the line VT's.
-                        if (specific.UnitTypeID != this.UnitTypeID) continue;
+                        if (speJifVt.UnitTypeID != this.UnitTypeID) continue;
                     }
                     else if (firstRun && this.UnitTypeID != line.UnitTypeID) continue;
 
@@ -309,7 +309,7 @@ namespace TrafficAnalyser.Usage
                                 result.LineVtID = lineVt;
                                 result.Sites = new List<SiteInfo>();
 
-                                result.AddNewSiteInfo(node, opticUnit, cbwPort, line, specific, 0, Unit.UnitTypes.SDH_Logical_Unit);
+                                result.AddNewSiteInfo(node, opticUnit, cbwPort, line, speJifVt, 0, Unit.UnitTypes.SDH_Logical_Unit);
 
                                 this.ReportResults.Add(result);
                             }
@@ -333,7 +333,7 @@ namespace TrafficAnalyser.Usage
                                 }
                                 if (!foundSide)
                                 {
-                                    result.AddNewSiteInfo(node, opticUnit, cbwPort, line, specific, 0, Unit.UnitTypes.SDH_Logical_Unit);
+                                    result.AddNewSiteInfo(node, opticUnit, cbwPort, line, speJifVt, 0, Unit.UnitTypes.SDH_Logical_Unit);
                                 }
                             }
                         }
